@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class AirplaneMarker : MonoBehaviour
+{
+	private Transform player;
+
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+		// Keeps searching each frame until a PLAYER-tagged object exists.
+		if (player == null)
+		{
+			GameObject gameObject = GameObject.FindGameObjectWithTag("PLAYER");
+			if (gameObject != null)
+			{
+				player = gameObject.transform;
+			}
+			return;
+		}
+		Vector3 position = base.transform.position;
+		position.z = player.position.z;
+		position.x = player.position.x;
+		base.transform.position = position;
+		// Gives the horizontal direction perpendicular to the player's right, so the marker
+		// ignores pitch and roll.
+		Vector3 vector = Vector3.Cross(Vector3.up, player.right);
+		base.transform.rotation = Quaternion.LookRotation(-vector, Vector3.up);
+	}
+}

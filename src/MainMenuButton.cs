@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class MainMenuButton : MonoBehaviour
+{
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+	}
+
+	public void Click()
+	{
+		Game.LoadMainMenu();
+	}
+}

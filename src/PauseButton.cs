@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class PauseButton : MonoBehaviour
+{
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+		if (Game.state == GameState.Action && Input.GetKeyDown(KeyCode.Escape))
+		{
+			// Menu index 1 is opened when pausing; Escape and the button share this path.
+			Menu.state = 1;
+			Singleton<Game>.Instance.OpenMainMenu();
+		}
+	}
+
+	public void Click()
+	{
+		if (Game.state == GameState.Action)
+		{
+			Menu.state = 1;
+			Singleton<Game>.Instance.OpenMainMenu();
+		}
+	}
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class RestartButton : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+
+	/// <summary>
+	/// Restarts by loading the current level again.
+	/// </summary>
+	public void Click(){
+		Singleton<Game>.Instance.StartLevel(Game.currentLevel);
+	}
+}
