@@ -223,7 +223,7 @@ public class Game : Singleton<Game>
 
 	public static void LoadMainMenu()
 	{
-		Menu.state = Menu.State.Levels;
+		Menu.state = (int)MenuState.LevelSelect;
 
 		// Sets state directly, so nothing is broadcast and timeScale is left unchanged.
 		// previousState becomes Loading, so HomeMenu shows the main menu.
@@ -238,14 +238,14 @@ public class Game : Singleton<Game>
         SetState(GameState.Menu);
 		// Menu.state changes after the broadcast, so OnGameStateChanged handlers still see the old
 		// menu state.
-		Menu.state = Menu.State.Home;
+		Menu.state = (int)MenuState.Home;
     }
 
 	public static void OpenLevelSelect()
 	{
 		Instantiate(menuObject, Vector3.zero, Quaternion.identity);
         SetState(GameState.Menu);
-		Menu.state = Menu.State.Levels;
+		Menu.state = (int)MenuState.LevelSelect;
     }
 
 	public void NextLevel()
@@ -425,7 +425,7 @@ public class Game : Singleton<Game>
     /// <summary>
     /// index must be valid for troops. A Troop component is added if the prefab lacks one.
     /// </summary>
-    public GameObject SpawnTrooper(int index, int mode, Vector3 pos, TrooperWaypoint waypoint)
+    public GameObject SpawnTrooper(int index, Troop.Mode mode, Vector3 pos, TrooperWaypoint waypoint)
     {
         GameObject spawned = (GameObject)Instantiate(troops[index], pos, Quaternion.identity);
         if (spawned.GetComponent<Troop>() == null)

@@ -5,7 +5,9 @@ using UnityEngine;
 /// </summary>
 public class Troop : MonoBehaviour {
 
-	public int mode;
+	public enum Mode { Parachute, Stay }
+
+	public Mode mode;
 	public int index;
 	public TrooperWaypoint waypoint;
 	public Transform parachute;
