@@ -164,7 +164,7 @@ public static class Scenes
         Transform t = go.transform;
 
         GameObject title = Group("Title", t);
-        Label("GameTitle", title.transform, "AIR MISSIONS").gameObject.AddComponent<UITransitionEnter>();
+        Label("GameTitle", title.transform, "MISSIONS").gameObject.AddComponent<UITransitionEnter>();
         MenuLink("Start", title.transform, MenuState.Home);
 
         GameObject home = Group("Home", t);

@@ -2,7 +2,7 @@
 // reaches no network.
 public class IAS_Manager
 {
-    public static readonly IAS_Manager Instance = new IAS_Manager();
+    public static IAS_Manager Instance { get; private set; } = new IAS_Manager();
 
     public int mainBannerResets;
 

@@ -14,12 +14,12 @@ namespace UnityEngine
     /// </summary>
     public static class Engine
     {
-        internal static readonly List<GameObject> objects = new List<GameObject>();
-        internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
-        static readonly List<Tuple<string, AsyncOperation>> loads = new List<Tuple<string, AsyncOperation>>();
-        static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-        static readonly Dictionary<Tuple<Type, string>, MethodInfo> methods = new Dictionary<Tuple<Type, string>, MethodInfo>();
+        internal static List<GameObject> objects = new List<GameObject>();
+        internal static List<Coroutine> coroutines = new List<Coroutine>();
+        internal static List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
+        static List<Tuple<string, AsyncOperation>> loads = new List<Tuple<string, AsyncOperation>>();
+        static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+        static Dictionary<Tuple<Type, string>, MethodInfo> methods = new Dictionary<Tuple<Type, string>, MethodInfo>();
         static int building;
         static int frame;
 
@@ -384,8 +384,8 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
+        static HashSet<KeyCode> held = new HashSet<KeyCode>();
+        static HashSet<KeyCode> down = new HashSet<KeyCode>();
 
         /// <summary>The device's tilt, set by the host.</summary>
         public static Vector3 acceleration { get; set; }
@@ -436,7 +436,7 @@ namespace UnityEngine
     /// <summary>Kept for the run.</summary>
     public static class PlayerPrefs
     {
-        static readonly Dictionary<string, int> ints = new Dictionary<string, int>();
+        static Dictionary<string, int> ints = new Dictionary<string, int>();
 
         public static void SetInt(string key, int value) { ints[key] = value; }
         public static int GetInt(string key) { return ints.TryGetValue(key, out int v) ? v : 0; }

@@ -169,7 +169,7 @@ namespace UnityEngine
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
-        static readonly bool[,] ignoredLayers = new bool[32, 32];
+        static bool[,] ignoredLayers = new bool[32, 32];
         static HashSet<Tuple<Collider, Collider>> touching = new HashSet<Tuple<Collider, Collider>>();
 
         /// <summary>The host's collision matrix: colliders on these layers never touch.</summary>
