@@ -65,7 +65,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return o != null; }
         public override bool Equals(object o) { return ReferenceEquals(this, o); }
         public override int GetHashCode() { return base.GetHashCode(); }
-        public override string ToString() { return name; }
     }
 
     public sealed class GameObject : Object
@@ -208,7 +207,7 @@ namespace UnityEngine
         public Quaternion localRotation { get { return localRotationValue; } set { localRotationValue = value; } }
         public Vector3 localScale { get { return localScaleValue; } set { localScaleValue = value; } }
         public Vector3 localEulerAngles { get { return localRotationValue.eulerAngles; } set { localRotationValue = Quaternion.Euler(value); } }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
         public Vector3 lossyScale { get { return parentValue == null ? localScaleValue : Vector3.Scale(parentValue.lossyScale, localScaleValue); } }
 
         public Vector3 position

@@ -168,7 +168,7 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+        internal static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
         static bool[,] ignoredLayers = new bool[32, 32];
         static HashSet<Tuple<Collider, Collider>> touching = new HashSet<Tuple<Collider, Collider>>();
 
