@@ -220,7 +220,7 @@ public class Jobs
         Assert.False(Play.Shown("Joystick"));
 
         play.Do("tap Bomb", "tap Bomb");
-        Assert.Single(Object.FindObjectsOfType<GameObject>().Where(g => g.name == "Bomb(Clone)"));
+        Assert.Single(Object.FindObjectsOfType<GameObject>(), g => g.name == "Bomb(Clone)");
         play.Do("wait 2", "tap Bomb");
         Assert.Equal(2, Object.FindObjectsOfType<GameObject>().Count(g => g.name == "Bomb(Clone)"));
 
