@@ -144,9 +144,10 @@ namespace UnityEngine
         /// <summary>Sets the body on top of a collider it moved down into; it loses its downward speed.</summary>
         void Land(float fall)
         {
-            foreach (Collider own in Physics.Colliders().Where(c => !c.isTrigger && c.attachedRigidbody == this))
+            List<Collider> solid = Physics.Colliders().Where(c => !c.isTrigger).ToList();
+            foreach (Collider own in solid.Where(c => c.attachedRigidbody == this).ToList())
             {
-                foreach (Collider other in Physics.Colliders().Where(c => !c.isTrigger && c.attachedRigidbody != this))
+                foreach (Collider other in solid.Where(c => c.attachedRigidbody != this))
                 {
                     float lift = other.Max.y - own.Min.y;
                     if (lift > 0f && lift <= fall + 0.05f && Physics.Overlap(own, other, 0f) && !Physics.Ignored(own, other))
