@@ -25,9 +25,11 @@ public class Device
         return device;
     }
 
+    /// <summary>The frame that takes the input, then the one that the player sees after it.</summary>
     public void Frame(Action input)
     {
         Engine.Frame(FrameLength, input);
+        Engine.Frame(FrameLength);
     }
 
     /// <summary>Carries out one command in a frame; returns why it can't be carried out, or null.</summary>
@@ -86,7 +88,7 @@ public class Device
                 return null;
             case "wait":
                 if (words.Length < 2 || numbers[1] < 0f) return "wait takes a number of seconds";
-                for (int i = 0; i < Mathf.RoundToInt(numbers[1] / FrameLength) && !Engine.quit; i++) Frame(null);
+                for (int i = 0; i < Mathf.RoundToInt(numbers[1] / FrameLength) && !Engine.quit; i++) Engine.Frame(FrameLength);
                 return null;
         }
         return "unknown command " + words[0] + " (tap, press, release, drag, slide, key, unkey, tilt, wait)";

@@ -33,17 +33,17 @@ public class Jobs
     public void MenuButtonsSwitchScreensAndTheGameMenuReturnsToTheGame()
     {
         Play play = new Play().Do("tap Start");
-        Assert.True(Play.Shown("Play"));
-        Assert.False(Play.Shown("Resume"));
+        Assert.Equal(new[] { "Play", "Options", "Rate", "Quit" }, Object.FindObjectsOfType<Button>().Select(b => b.name));
         play.Do("tap Options");
         Assert.True(Play.Shown("Sensitivity"));
         play.Do("tap Back", "tap Rate");
         Assert.True(Play.Shown("RateText"));
 
-        play.Do("tap Back", "tap Play", "tap Level1", "wait 2", "tap Pause", "wait 0.1");
+        play.Do("tap Back", "tap Play", "tap Level1", "wait 2", "tap Pause");
         Assert.Equal(GameState.Menu, Game.state);
-        Assert.True(Play.Shown("Resume"));
-        Assert.False(Play.Shown("Quit"));
+        Assert.Equal(new[] { "Resume", "Restart", "MainMenu" }, Object.FindObjectsOfType<Button>().Select(b => b.name));
+        Assert.Equal("no button Quit is shown", play.device.Run("tap Quit"));
+        Assert.False(Engine.quit);
         play.Do("tap Resume", "wait 0.1");
         Assert.Equal(GameState.Action, Game.state);
         Assert.Null(Object.FindObjectOfType<Menu>());
@@ -81,7 +81,6 @@ public class Jobs
         Play play = new Play().Do("tap Start", "tap Play", "tap Level1");
         Assert.NotNull(Object.FindObjectOfType<LoadingScreen>());
         Assert.Null(Object.FindObjectOfType<Menu>());
-        Assert.Null(Object.FindObjectOfType<PlaneController>());
 
         play.Do("wait 0.1");
         Assert.NotNull(Object.FindObjectOfType<PlaneController>());
@@ -307,7 +306,7 @@ public class Jobs
         Assert.Equal(0f, PlaneController.current.transform.position.z, 1);
         Assert.Null(Object.FindObjectOfType<Menu>());
 
-        play.Do("tap Pause", "tap MainMenu", "wait 0.5");
+        play.Do("tap Pause", "tap MainMenu");
         Assert.Equal(GameState.Menu, Game.state);
         Assert.Null(Object.FindObjectOfType<PlaneController>());
         Assert.True(Play.Shown("Level1"));
@@ -370,7 +369,7 @@ public class Jobs
 
         play.Do("tap CallJeep");
         Transform jeep = Play.Find<Troop>("Jeep(Clone)").transform;
-        Assert.Equal(new Vector3(30f, Scenes.Runway + 40f, 300f), jeep.position);
+        Assert.True(Vector3.Distance(new Vector3(30f, Scenes.Runway + 40f, 300f), jeep.position) < 0.5f);
 
         play.Do("slide Throttle 0.3", "wait 4");
         Assert.True(Play.Shown("Alarm"));
