@@ -197,29 +197,26 @@ namespace UnityEngine
 
     public class Transform : Component
     {
-        Vector3 localPositionValue;
-        Quaternion localRotationValue = Quaternion.identity;
-        Vector3 localScaleValue = Vector3.one;
         Transform parentValue;
         internal readonly List<Transform> children = new List<Transform>();
 
-        public Vector3 localPosition { get { return localPositionValue; } set { localPositionValue = value; } }
-        public Quaternion localRotation { get { return localRotationValue; } set { localRotationValue = value; } }
-        public Vector3 localScale { get { return localScaleValue; } set { localScaleValue = value; } }
-        public Vector3 localEulerAngles { get { return localRotationValue.eulerAngles; } set { localRotationValue = Quaternion.Euler(value); } }
+        public Vector3 localPosition { get; set; }
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        public Vector3 localScale { get; set; } = Vector3.one;
+        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
-        public Vector3 lossyScale { get { return parentValue == null ? localScaleValue : Vector3.Scale(parentValue.lossyScale, localScaleValue); } }
+        public Vector3 lossyScale { get { return parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale); } }
 
         public Vector3 position
         {
-            get { return parentValue == null ? localPositionValue : parentValue.TransformPoint(localPositionValue); }
-            set { localPositionValue = parentValue == null ? value : parentValue.InverseTransformPoint(value); }
+            get { return parentValue == null ? localPosition : parentValue.TransformPoint(localPosition); }
+            set { localPosition = parentValue == null ? value : parentValue.InverseTransformPoint(value); }
         }
 
         public Quaternion rotation
         {
-            get { return parentValue == null ? localRotationValue : parentValue.rotation * localRotationValue; }
-            set { localRotationValue = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
+            get { return parentValue == null ? localRotation : parentValue.rotation * localRotation; }
+            set { localRotation = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
         }
 
         public Vector3 forward { get { return rotation * Vector3.forward; } }
@@ -265,7 +262,7 @@ namespace UnityEngine
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
             Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotationValue = localRotationValue * q;
+            if (relativeTo == Space.Self) localRotation = localRotation * q;
             else rotation = q * rotation;
         }
 
