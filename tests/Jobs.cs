@@ -310,7 +310,7 @@ public class Jobs
         Assert.Equal(GameState.Menu, Game.state);
         Assert.Null(Object.FindObjectOfType<PlaneController>());
         Assert.True(Play.Shown("Level1"));
-        Assert.True(Play.Shown("Quit") == false);
+        Assert.False(Play.Shown("Quit"));
     }
 
     [Fact]
