@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Either unloads requireCargo items, or loads addCargo, or marks immediately when neither applies;
-/// delivery wins when both are set.
+/// delivery wins when both are set and the plane brings at least requireCargo items.
 /// </summary>
 public class CargoCheckpoint : Checkpoint
 {
@@ -45,7 +45,7 @@ public class CargoCheckpoint : Checkpoint
 		// Completion is checked only after the cargo module releases hold.
 		if (module != null && !module.hold && state)
 		{
-			if (requireCargo > 0)
+			if (requireCargo > 0 && startCargo >= requireCargo)
 			{
 				// Delivery completes once loadedCargo has dropped by requireCargo since entry,
 				// e.g. 5 at entry, 3 required, done at 2.

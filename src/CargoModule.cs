@@ -279,7 +279,7 @@ public class CargoModule : PlaneModule
             if (firstObj == null)
             {
                 firstObj = obj;
-                StartCoroutine(MoveBombCamera(firstObj.transform));
+                StartCoroutine("MoveBombCamera", firstObj.transform);
             }
 
             // Example: plane velocity 60 forward gives 50 forward, plus up to 5 sideways in either

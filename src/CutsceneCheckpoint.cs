@@ -42,7 +42,7 @@ public class CutsceneCheckpoint : Checkpoint
         {
             controller.LoadCheckpoint();
         }
-        else
+        else if (!requirePlayerToLand)
         {
             StartCoroutine(Activate(controller));
         }

@@ -305,6 +305,8 @@ public class Game : Singleton<Game>
         Inputs.Reset();
         SetState(GameState.Action);
         screen.state = false;
+        // As in LoadLevelRoutine: SetState leaves timeScale at 0 when leaving LevelEnd.
+        Time.timeScale = 1.0f;
     }
 
 	private IEnumerator LoadLevelRoutine(int index)

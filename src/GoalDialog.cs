@@ -29,7 +29,8 @@ public class GoalDialog : MonoBehaviour
     void Start()
     {
         // A dialog with state false hides at Start. Cutscene sets state true before enabling it.
-        if (!state) { gameObject.SetActive(false); }
+        // OnEnable's scroll has already set the Dialog state, so the state before it is restored.
+        if (!state) { Game.SetState(Game.previousState); gameObject.SetActive(false); }
     }
 
     /// <summary>

@@ -25,7 +25,10 @@ public class PauseSound : MonoBehaviour
 		{
 			if (Game.state != GameState.Action)
 			{
-				previousVolume = audio.volume;
+				if (lastState == GameState.Action)
+				{
+					previousVolume = audio.volume;
+				}
 				audio.volume = 0f;
 			}
 			else

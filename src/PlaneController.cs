@@ -227,7 +227,7 @@ public class PlaneController : MonoBehaviour {
             {
                 groundCollision += 1f;
 
-                if (hit.transform.tag != "RUNWAY")
+                if (hit.transform.tag != "RUNWAY" && !crashed)
                 {
                     if (takeOffPower > 0.9f)
                         Crash(true);
@@ -245,7 +245,7 @@ public class PlaneController : MonoBehaviour {
             {
                 groundCollision += 1f;
 
-                if (hit.transform.tag != "RUNWAY")
+                if (hit.transform.tag != "RUNWAY" && !crashed)
                 {
                     if (takeOffPower > 0.9f)
                         Crash(true);
@@ -697,9 +697,7 @@ public class PlaneController : MonoBehaviour {
             // A nose-first hit turns the plane so its up axis matches the ground normal.
             if (fwDot < 0f)
             {
-                // Uses hit.normal even when the ray missed; then it is not the normal assigned
-                // above.
-                Quaternion rot = Quaternion.FromToRotation(transform.up, hit.normal);
+                Quaternion rot = Quaternion.FromToRotation(transform.up, normal);
 
                 Quaternion total = rot * transform.rotation;
 

@@ -63,9 +63,8 @@ public class ShootingModule : PlaneModule {
 		if(Physics.Raycast(ray, out hit, crosshairDistance * 40, enemyMask)){
 			Health health = hit.transform.GetComponent<Health>();
 			Checkpoint check = hit.transform.GetComponent<Checkpoint>();
-			// Red only for a live, shootable target; this assumes a Checkpoint sits on the same
-			// object as the Health.
-			if(health != null && health.current > health.min && health.shootable && check.isCurrent){
+			// Red only for a live, shootable target that is the current checkpoint or no checkpoint.
+			if(health != null && health.current > health.min && health.shootable && (check == null || check.isCurrent)){
 				crosshairRend.material.SetColor("_TintColor", Color.red);
 			}else{
 				crosshairRend.material.SetColor("_TintColor", Color.white);

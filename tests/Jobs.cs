@@ -133,6 +133,13 @@ public class Jobs
         Assert.False(PlaneController.crashed);
         Assert.InRange(plane.transform.position.x, -1f, 1f);
         Assert.InRange(plane.transform.position.z, 400f, 440f);
+
+        // Fast off the runway every wheel touches the grass in the same step: one hard crash, one wreck.
+        play = new Play().StartLevel(2).Do("slide Throttle 0.58", "wait 3", "drag Joystick 50 0", "wait 1.5");
+        Assert.True(PlaneController.crashed);
+        Assert.Single(Object.FindObjectsOfType<GameObject>(), g => g.name == "Wreck(Clone)");
+        play.Do("release Joystick", "wait 3");
+        Assert.DoesNotContain(Object.FindObjectsOfType<GameObject>(), g => g.name == "Wreck(Clone)");
     }
 
     [Fact]
@@ -184,6 +191,7 @@ public class Jobs
         play.Do("wait 3", "tap Next", "wait 2");
         Assert.Equal("ALL MISSIONS COMPLETE", Play.Find<Text>("TheEnd").text);
         Assert.Null(Object.FindObjectOfType<LoadingScreen>());
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]
@@ -207,6 +215,15 @@ public class Jobs
         play.Do("wait 1.6", "release Fire", "wait 1.5");
         Assert.Equal("Targets: 2/2", HUD.Instance.targetsText.text);
         Assert.Equal(GameState.LevelEnd, Game.state);
+
+        play = new Play().StartLevel(3);
+        GameObject enemy = new GameObject("Enemy");
+        enemy.layer = Scenes.Targets;
+        enemy.transform.position = new Vector3(0f, Scenes.Runway + 10f, 150f);
+        enemy.AddComponent<BoxCollider>().size = new Vector3(20f, 40f, 20f);
+        Health health = enemy.AddComponent<Health>();
+        play.Do("press Fire", "wait 0.5");
+        Assert.InRange(health.current, 1, 90);
     }
 
     [Fact]
@@ -290,6 +307,20 @@ public class Jobs
         Assert.Null(Object.FindObjectOfType<Cutscene>());
         Assert.True(PlaneController.current.gameObject.activeSelf);
         Assert.Same(Play.Find<Checkpoint>("LandingZone"), Checkpoint.current);
+
+        play = new Play().StartLevel(5);
+        Play.Find<CutsceneCheckpoint>("CutsceneGate").requirePlayerToLand = true;
+        play.Do("slide Throttle 0.3", "wait 5.2");
+        Assert.True(PlaneController.current.gameObject.activeSelf);
+        Assert.Null(Object.FindObjectOfType<Cutscene>());
+
+        // A dialog with state false hides when it is first shown, and the game goes on.
+        play = new Play().StartLevel(1).Do("slide Throttle 0.5");
+        Play.Find<Checkpoint>("Ring").dialog.state = false;
+        play.Do("wait 4.1");
+        Assert.False(Play.Shown("Dialog"));
+        Assert.Equal(GameState.Action, Game.state);
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]
@@ -311,6 +342,13 @@ public class Jobs
         Assert.Null(Object.FindObjectOfType<PlaneController>());
         Assert.True(Play.Shown("Level1"));
         Assert.False(Play.Shown("Quit"));
+
+        // Paused a frame before the ring, the briefing opens under the menu; the plane's sound comes back after it.
+        play = new Play().StartLevel(1).Do("slide Throttle 1", "wait 2.07", "tap Pause", "wait 1");
+        Assert.Equal(GameState.Dialog, Game.state);
+        play.Do("tap Next", "tap Next", "wait 0.5");
+        Assert.Equal(GameState.Action, Game.state);
+        Assert.Equal(1f, PlaneController.current.GetComponent<AudioSource>().volume);
     }
 
     [Fact]

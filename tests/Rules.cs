@@ -132,7 +132,7 @@ public class Rules
     }
 
     [Fact]
-    public void ADropZoneReachedWithTooLittleCargoIsMarkedAtOnce()
+    public void ACheckpointReachedWithTooLittleCargoForADeliverySkipsIt()
     {
         Play play = new Play().StartLevel(4);
         CargoModule cargo = PlaneController.current.GetComponent<CargoModule>();
@@ -144,6 +144,14 @@ public class Rules
         Assert.False(cargo.hold);
         play.Do("wait 1.1");
         Assert.Equal(GameState.LevelEnd, Game.state);
+
+        play = new Play().StartLevel(4);
+        CargoCheckpoint pickup = Play.Find<CargoCheckpoint>("Pickup");
+        pickup.requireCargo = 1;
+        play.Do("slide Throttle 0.3", "wait 10");
+        Assert.Equal(2, PlaneController.current.GetComponent<CargoModule>().loadedCargo);
+        Assert.False(pickup.GetState());
+        Assert.Same(Play.Find<Checkpoint>("DropZone"), Checkpoint.current);
     }
 
     [Fact]

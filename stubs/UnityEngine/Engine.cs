@@ -184,9 +184,9 @@ namespace UnityEngine
             }
         }
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name = null)
         {
-            Coroutine c = new Coroutine { owner = owner, routine = routine };
+            Coroutine c = new Coroutine { owner = owner, routine = routine, name = name };
             coroutines.Add(c);
             Step(c);
             return c;
@@ -349,6 +349,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
+        internal string name;
         internal object wait;
         internal float until;
         internal int frame;

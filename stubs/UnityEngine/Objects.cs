@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -185,12 +186,19 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 
-        /// <summary>Stops this behaviour's coroutines made by the iterator method of that name.</summary>
+        /// <summary>Starts this behaviour's iterator method of that name; StopCoroutine can stop it by the name.</summary>
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            MethodInfo method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            return Engine.StartCoroutine(this, (IEnumerator)method.Invoke(this, new[] { value }), methodName);
+        }
+
+        /// <summary>Stops this behaviour's coroutines started by that name; those started from an enumerator go on.</summary>
         public void StopCoroutine(string methodName)
         {
             foreach (Coroutine c in Engine.coroutines)
             {
-                if (c.owner == this && c.routine.GetType().Name.StartsWith("<" + methodName + ">")) c.done = true;
+                if (c.owner == this && c.name == methodName) c.done = true;
             }
         }
     }
