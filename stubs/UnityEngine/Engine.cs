@@ -159,8 +159,8 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Finds the method on the behaviour's own class or a base class, whatever its access.</summary>
-        internal static void Call(Component target, string name, object value = null)
+        /// <summary>Finds the method on the behaviour's own class or a base class, whatever its access, and returns what it returns.</summary>
+        internal static object Call(Component target, string name, object value = null)
         {
             Tuple<Type, string> key = Tuple.Create(target.GetType(), name);
             MethodInfo method;
@@ -173,14 +173,15 @@ namespace UnityEngine
                 }
                 methods[key] = method;
             }
-            if (method == null) return;
+            if (method == null) return null;
             try
             {
-                method.Invoke(target, method.GetParameters().Length == 0 ? null : new[] { value });
+                return method.Invoke(target, method.GetParameters().Length == 0 ? null : new[] { value });
             }
             catch (TargetInvocationException e)
             {
                 Debug.LogException(e.InnerException);
+                return null;
             }
         }
 

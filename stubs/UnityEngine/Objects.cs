@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -189,8 +188,7 @@ namespace UnityEngine
         /// <summary>Starts this behaviour's iterator method of that name; StopCoroutine can stop it by the name.</summary>
         public Coroutine StartCoroutine(string methodName, object value)
         {
-            MethodInfo method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            return Engine.StartCoroutine(this, (IEnumerator)method.Invoke(this, new[] { value }), methodName);
+            return Engine.StartCoroutine(this, (IEnumerator)Engine.Call(this, methodName, value), methodName);
         }
 
         /// <summary>Stops this behaviour's coroutines started by that name; those started from an enumerator go on.</summary>
