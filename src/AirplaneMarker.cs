@@ -20,13 +20,13 @@ public class AirplaneMarker : MonoBehaviour
 			}
 			return;
 		}
-		Vector3 position = base.transform.position;
+		Vector3 position = transform.position;
 		position.z = player.position.z;
 		position.x = player.position.x;
-		base.transform.position = position;
+		transform.position = position;
 		// Gives the horizontal direction perpendicular to the player's right, so the marker
 		// ignores pitch and roll.
 		Vector3 vector = Vector3.Cross(Vector3.up, player.right);
-		base.transform.rotation = Quaternion.LookRotation(-vector, Vector3.up);
+		transform.rotation = Quaternion.LookRotation(-vector, Vector3.up);
 	}
 }

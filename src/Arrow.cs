@@ -21,14 +21,14 @@ public class Arrow : MonoBehaviour
 			// mode only the yaw difference is shown.
 			if (!topDown && !HUD.Instance.bombMode)
             {
-				base.transform.rotation = Quaternion.LookRotation(Quaternion.Inverse(player.rotation) * -vector);
+				transform.rotation = Quaternion.LookRotation(Quaternion.Inverse(player.rotation) * -vector);
             }
             else
             {
 				Vector3 from = Vector3.Normalize(new Vector3(vector.x, 0f, vector.z));
 				Vector3 from2 = Vector3.Normalize(new Vector3(player.forward.x, 0f, player.forward.z));
 				float num = SignedAngleBetween(from2, from, Vector3.up);
-				base.transform.localEulerAngles = new Vector3(0f - num + 90f, -90f, 0f);
+				transform.localEulerAngles = new Vector3(0f - num + 90f, -90f, 0f);
 			}
 			float num2 = Vector3.Distance(player.position, Checkpoint.current.transform.position) - 1f;
 			// Colour shifts only beyond 400 units: at 801 units t is 0.5, closer than 401 units t

@@ -53,15 +53,15 @@ public class BombingModule : PlaneModule
 			cam.enabled = true;
 			altCam.enabled = true;
 			hold = true;
-			PlaneController.throttle = (Inputs.throttle = throttle);
-			Vector3 forward = base.transform.forward;
+			PlaneController.throttle = Inputs.throttle = throttle;
+			Vector3 forward = transform.forward;
 			forward.y = 0f;
 			forward = Vector3.Normalize(forward);
 			Quaternion b = Quaternion.LookRotation(forward, Vector3.up);
 			// Slerps the plane toward level heading; steering then adds up to 20 degrees per
 			// second of yaw.
-			base.transform.rotation = Quaternion.Slerp(base.transform.rotation, b, Time.deltaTime * 1f);
-			base.transform.Rotate(Vector3.up * Inputs.steer.x * 20f * Time.deltaTime, Space.Self);
+			transform.rotation = Quaternion.Slerp(transform.rotation, b, Time.deltaTime * 1f);
+			transform.Rotate(Vector3.up * Inputs.steer.x * 20f * Time.deltaTime, Space.Self);
 			if (Inputs.bomb)
 			{
 				DropBomb();
@@ -107,7 +107,7 @@ public class BombingModule : PlaneModule
 	{
 		if (charge >= 1f && HUD.Instance.bombMode)
 		{
-			GameObject gameObject = (GameObject)Object.Instantiate(bombs[bombIndex], firePoint.position, firePoint.rotation);
+			GameObject gameObject = Instantiate(bombs[bombIndex], firePoint.position, firePoint.rotation);
 			if (gameObject.GetComponent<Rigidbody>() != null)
 			{
 				// The bomb inherits the plane's velocity so it falls along the flight path.

@@ -67,8 +67,8 @@ public class CargoCheckpoint : Checkpoint
 				}
 				else
 				{
-					module.transform.position = base.transform.position;
-					module.transform.rotation = base.transform.rotation;
+					module.transform.position = transform.position;
+					module.transform.rotation = transform.rotation;
 				}
 				module = null;
 			}
@@ -87,7 +87,7 @@ public class CargoCheckpoint : Checkpoint
 			return;
 		}
 		CargoModule cargoModule = controller.GetComponent<CargoModule>();
-		if (!(cargoModule == null))
+		if (cargoModule != null)
 		{
 			enterState = false;
 			startCargo = cargoModule.loadedCargo;
@@ -102,8 +102,8 @@ public class CargoCheckpoint : Checkpoint
 				}
 				else
 				{
-					controller.transform.position = base.transform.position;
-					controller.transform.rotation = base.transform.rotation;
+					controller.transform.position = transform.position;
+					controller.transform.rotation = transform.rotation;
 				}
 				cargoModule.UnloadCargo(requireCargo);
 				module = cargoModule;
@@ -114,11 +114,9 @@ public class CargoCheckpoint : Checkpoint
 				// Uprights the plane and sets it 0.75 units above the checkpoint with zero
 				// throttle for loading.
 				controller.transform.rotation = Quaternion.FromToRotation(controller.transform.up, Vector3.up) * controller.transform.rotation;
-				Vector3 position = controller.transform.position;
-				position = base.transform.position + Vector3.up * 0.75f;
-				controller.transform.position = position;
+				controller.transform.position = transform.position + Vector3.up * 0.75f;
 				cargoModule.LoadCargo(addCargo);
-				PlaneController.throttle = (Inputs.throttle = 0f);
+				PlaneController.throttle = Inputs.throttle = 0f;
 				module = cargoModule;
 			}
 			else

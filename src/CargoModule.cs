@@ -258,7 +258,7 @@ public class CargoModule : PlaneModule
             GameObject obj;
             if (customTroops.Length > troops[index] && customTroops[troops[index]] != null)
             {
-                obj = Instantiate(customTroops[troops[index]], transform.position, Quaternion.identity) as GameObject;
+                obj = Instantiate(customTroops[troops[index]], transform.position, Quaternion.identity);
                 
                 var trp = obj.GetComponent<Troop>();
                 trp.index = troops[index];

@@ -81,7 +81,7 @@ public class CutsceneCheckpoint : Checkpoint
         // keep starting Activate.
         controller.gameObject.SetActive(false);//disable player
         // cutsceneOrigin must be set.
-        GameObject cut = (GameObject)Instantiate(cutscene, cutsceneOrigin.position, cutsceneOrigin.rotation);
+        GameObject cut = Instantiate(cutscene, cutsceneOrigin.position, cutsceneOrigin.rotation);
         // A destroyed Unity object compares equal to null, so this waits until the cutscene object
         // is destroyed.
         while (cut != null)

@@ -429,7 +429,7 @@ public class Game : Singleton<Game>
     /// </summary>
     public GameObject SpawnTrooper(int index, Troop.Mode mode, Vector3 pos, TrooperWaypoint waypoint)
     {
-        GameObject spawned = (GameObject)Instantiate(troops[index], pos, Quaternion.identity);
+        GameObject spawned = Instantiate(troops[index], pos, Quaternion.identity);
         if (spawned.GetComponent<Troop>() == null)
         {
             spawned.AddComponent<Troop>();

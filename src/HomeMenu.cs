@@ -10,7 +10,7 @@ public class HomeMenu : MonoBehaviour
 	/// </summary>
 	private void Start()
 	{
-		mainMenu.SetActive(!(Game.previousState == GameState.Action));
+		mainMenu.SetActive(Game.previousState != GameState.Action);
 		gameMenu.SetActive(Game.previousState == GameState.Action);
 	}
 

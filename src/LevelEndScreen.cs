@@ -32,7 +32,7 @@ public class LevelEndScreen : MonoBehaviour
 	private void Update()
 	{
 		// Runs only while time is nearly stopped, so the screen animates with unscaled time.
-		if (!(Time.timeScale >= 0.1f))
+		if (Time.timeScale < 0.1f)
 		{
 			if (victorySound != null)
 			{
@@ -41,7 +41,7 @@ public class LevelEndScreen : MonoBehaviour
 			background.fillAmount = Mathf.MoveTowards(background.fillAmount, 1f, Time.unscaledDeltaTime * 1.5f);
 			// Lights elements in order as the fill grows: with 5 elements and fill 0.5, indices 0
 			// to 2 are active.
-			int num = Mathf.RoundToInt(background.fillAmount * (float)(activate.Length - 1));
+			int num = Mathf.RoundToInt(background.fillAmount * (activate.Length - 1));
 			for (int i = 0; i < activate.Length; i++)
 			{
 				activate[i].SetActive(i <= num);

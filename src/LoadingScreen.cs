@@ -72,7 +72,7 @@ public class LoadingScreen : MonoBehaviour
 			{
 				GameCamera.main.GetComponent<AudioListener>().enabled = true;
 			}
-			Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 	}
 }

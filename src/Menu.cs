@@ -44,7 +44,7 @@ public class Menu : MonoBehaviour
 		{
 			setExit = false;
 			Game.SetState(Game.previousState);
-			Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 	}
 }

@@ -24,7 +24,7 @@ public class MenuButton : MonoBehaviour
 	{
 		if (destroyRoot)
 		{
-			Object.Destroy(base.transform.root.gameObject);
+			Destroy(transform.root.gameObject);
 		}
 		else if (exitMenu)
 		{

@@ -772,7 +772,7 @@ public class PlaneController : MonoBehaviour {
                     rend.enabled = false;
             }
 
-            debris = ((GameObject)Instantiate((Object)crashedModel, transform.position, transform.rotation));
+            debris = Instantiate(crashedModel, transform.position, transform.rotation);
 
             Rigidbody[] rigids = debris.GetComponentsInChildren<Rigidbody>();
 

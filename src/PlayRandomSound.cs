@@ -6,7 +6,7 @@ public class PlayRandomSound : MonoBehaviour
 
 	private void Start()
 	{
-		AudioSource audioSource = base.gameObject.AddComponent<AudioSource>();
+		AudioSource audioSource = gameObject.AddComponent<AudioSource>();
 		// Random.Range with ints excludes the upper bound, so any clip can be chosen; an empty
 		// array throws.
 		audioSource.clip = sounds[Random.Range(0, sounds.Length)];
