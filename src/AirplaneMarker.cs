@@ -13,10 +13,10 @@ public class AirplaneMarker : MonoBehaviour
 		// Keeps searching each frame until a PLAYER-tagged object exists.
 		if (player == null)
 		{
-			GameObject gameObject = GameObject.FindGameObjectWithTag("PLAYER");
-			if (gameObject != null)
+			GameObject playerObject = GameObject.FindGameObjectWithTag("PLAYER");
+			if (playerObject != null)
 			{
-				player = gameObject.transform;
+				player = playerObject.transform;
 			}
 			return;
 		}
@@ -26,7 +26,7 @@ public class AirplaneMarker : MonoBehaviour
 		transform.position = position;
 		// Gives the horizontal direction perpendicular to the player's right, so the marker
 		// ignores pitch and roll.
-		Vector3 vector = Vector3.Cross(Vector3.up, player.right);
-		transform.rotation = Quaternion.LookRotation(-vector, Vector3.up);
+		Vector3 back = Vector3.Cross(Vector3.up, player.right);
+		transform.rotation = Quaternion.LookRotation(-back, Vector3.up);
 	}
 }

@@ -16,32 +16,32 @@ public class Arrow : MonoBehaviour
 	{
 		if (player != null && Checkpoint.current != null)
 		{
-			Vector3 vector = player.position - Checkpoint.current.transform.position;
+			Vector3 offset = player.position - Checkpoint.current.transform.position;
 			// In normal flight the arrow points in 3D relative to the plane; in top-down or bomb
 			// mode only the yaw difference is shown.
 			if (!topDown && !HUD.Instance.bombMode)
             {
-				transform.rotation = Quaternion.LookRotation(Quaternion.Inverse(player.rotation) * -vector);
+				transform.rotation = Quaternion.LookRotation(Quaternion.Inverse(player.rotation) * -offset);
             }
             else
             {
-				Vector3 from = Vector3.Normalize(new Vector3(vector.x, 0f, vector.z));
-				Vector3 from2 = Vector3.Normalize(new Vector3(player.forward.x, 0f, player.forward.z));
-				float num = SignedAngleBetween(from2, from, Vector3.up);
-				transform.localEulerAngles = new Vector3(0f - num + 90f, -90f, 0f);
+				Vector3 flatOffset = Vector3.Normalize(new Vector3(offset.x, 0f, offset.z));
+				Vector3 flatForward = Vector3.Normalize(new Vector3(player.forward.x, 0f, player.forward.z));
+				float angle = SignedAngleBetween(flatForward, flatOffset, Vector3.up);
+				transform.localEulerAngles = new Vector3(-angle + 90f, -90f, 0f);
 			}
-			float num2 = Vector3.Distance(player.position, Checkpoint.current.transform.position) - 1f;
+			float distance = Vector3.Distance(player.position, Checkpoint.current.transform.position) - 1f;
 			// Colour shifts only beyond 400 units: at 801 units t is 0.5, closer than 401 units t
 			// is 1.
-			float t = Mathf.Clamp01(400f / num2);
+			float t = Mathf.Clamp01(400f / distance);
 			GetComponent<Renderer>().material.SetColor("_Color", arrowGradient.Evaluate(1f - t));
 		}
 		else
 		{
-			GameObject gameObject = GameObject.FindGameObjectWithTag("PLAYER");
-			if (gameObject != null)
+			GameObject playerObject = GameObject.FindGameObjectWithTag("PLAYER");
+			if (playerObject != null)
 			{
-				player = gameObject.transform;
+				player = playerObject.transform;
 			}
 		}
 
@@ -56,9 +56,8 @@ public class Arrow : MonoBehaviour
 	/// </summary>
 	private float SignedAngleBetween(Vector3 a, Vector3 b, Vector3 n)
 	{
-		float num = Vector3.Angle(a, b);
-		float num2 = Mathf.Sign(Vector3.Dot(n, Vector3.Cross(a, b)));
-		float num3 = num * num2;
-		return num3;
+		float angle = Vector3.Angle(a, b);
+		float sign = Mathf.Sign(Vector3.Dot(n, Vector3.Cross(a, b)));
+		return angle * sign;
 	}
 }

@@ -57,10 +57,10 @@ public class BombingModule : PlaneModule
 			Vector3 forward = transform.forward;
 			forward.y = 0f;
 			forward = Vector3.Normalize(forward);
-			Quaternion b = Quaternion.LookRotation(forward, Vector3.up);
+			Quaternion level = Quaternion.LookRotation(forward, Vector3.up);
 			// Slerps the plane toward level heading; steering then adds up to 20 degrees per
 			// second of yaw.
-			transform.rotation = Quaternion.Slerp(transform.rotation, b, Time.deltaTime * 1f);
+			transform.rotation = Quaternion.Slerp(transform.rotation, level, Time.deltaTime * 1f);
 			transform.Rotate(Vector3.up * Inputs.steer.x * 20f * Time.deltaTime, Space.Self);
 			if (Inputs.bomb)
 			{
@@ -107,11 +107,11 @@ public class BombingModule : PlaneModule
 	{
 		if (charge >= 1f && HUD.Instance.bombMode)
 		{
-			GameObject gameObject = Instantiate(bombs[bombIndex], firePoint.position, firePoint.rotation);
-			if (gameObject.GetComponent<Rigidbody>() != null)
+			GameObject bomb = Instantiate(bombs[bombIndex], firePoint.position, firePoint.rotation);
+			if (bomb.GetComponent<Rigidbody>() != null)
 			{
 				// The bomb inherits the plane's velocity so it falls along the flight path.
-				gameObject.GetComponent<Rigidbody>().velocity = PlaneController.velocity;
+				bomb.GetComponent<Rigidbody>().velocity = PlaneController.velocity;
 			}
 			charge = 0f;
 		}

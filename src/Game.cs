@@ -214,8 +214,8 @@ public class Game : Singleton<Game>
 		_state = newState;
 
 		// Only active objects receive OnGameStateChanged, and objects with no handler are skipped.
-		GameObject[] array = FindObjectsOfType<GameObject>();
-		foreach (GameObject go in array)
+		GameObject[] objects = FindObjectsOfType<GameObject>();
+		foreach (GameObject go in objects)
 		{
 			go.SendMessage("OnGameStateChanged", _state, SendMessageOptions.DontRequireReceiver);
 		}

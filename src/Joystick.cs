@@ -52,19 +52,19 @@ public class Joystick : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
 	{
 		// The offset is clamped to MovementRange: with range 100, a drag 200 px right gives offset
 		// (100, 0) and value (1, 0).
-		Vector2 vector = data.position - startPos;
-		Vector2 b = vector.normalized * MovementRange;
+		Vector2 offset = data.position - startPos;
+		Vector2 clamped = offset.normalized * MovementRange;
 		if (Vector2.Distance(data.position, startPos) > MovementRange)
 		{
-			vector = b;
+			offset = clamped;
 		}
-		value = vector / MovementRange;
+		value = offset / MovementRange;
 		// With tilt steering on, the stick still moves but leaves Inputs.steer alone.
 		if (!Game.useTilt)
 		{
 			Inputs.steer = value;
 		}
-		rect.position = new Vector2(startPos.x + vector.x, startPos.y + vector.y);
+		rect.position = new Vector2(startPos.x + offset.x, startPos.y + offset.y);
 	}
 
 	public void OnPointerUp(PointerEventData data)

@@ -41,10 +41,10 @@ public class LevelEndScreen : MonoBehaviour
 			background.fillAmount = Mathf.MoveTowards(background.fillAmount, 1f, Time.unscaledDeltaTime * 1.5f);
 			// Lights elements in order as the fill grows: with 5 elements and fill 0.5, indices 0
 			// to 2 are active.
-			int num = Mathf.RoundToInt(background.fillAmount * (activate.Length - 1));
+			int lastActive = Mathf.RoundToInt(background.fillAmount * (activate.Length - 1));
 			for (int i = 0; i < activate.Length; i++)
 			{
-				activate[i].SetActive(i <= num);
+				activate[i].SetActive(i <= lastActive);
 			}
 		}
 	}

@@ -34,12 +34,12 @@ public class LoadingScreen : MonoBehaviour
 
 	private void Update()
 	{
-		float num;
+		float scale;
 		if (state)
 		{
 			idealPercent = 1f;
 			percent = Mathf.MoveTowards(percent, idealPercent, Time.unscaledDeltaTime * 2f);
-			num = enterCurve.Evaluate(percent) * 10f;
+			scale = enterCurve.Evaluate(percent) * 10f;
 		}
 		else
 		{
@@ -58,9 +58,9 @@ public class LoadingScreen : MonoBehaviour
 				alpha = 0f;
 			}
 			percent = Mathf.MoveTowards(percent, idealPercent, Time.unscaledDeltaTime * 2f);
-			num = exitCurve.Evaluate(percent) * 10f;
+			scale = exitCurve.Evaluate(percent) * 10f;
 		}
-		scaler.scaleFactor = num;
+		scaler.scaleFactor = scale;
 		background.color = new Color(1f, 1f, 1f, alpha);
 		// Before destroying itself, hands audio to the game camera's listener so one listener
 		// stays active.

@@ -384,10 +384,10 @@ public class PlaneController : MonoBehaviour {
         // closer it is to the runway and the higher the take-off power.
         if (runwayBeneath && Inputs.throttle <= throttle && groundFlag <= 1 && throttle > 0f && dot < 1f)
         {
-            Vector3 right = transform.forward;
-            right.y = 0f;
+            Vector3 forward = transform.forward;
+            forward.y = 0f;
 
-            Quaternion lookRot = Quaternion.LookRotation(right.normalized, transform.up);
+            Quaternion lookRot = Quaternion.LookRotation(forward.normalized, transform.up);
 
             transform.rotation = Quaternion.Slerp(transform.rotation, lookRot, Time.deltaTime * Mathf.Lerp(2f, 0.1f, distanceToRunway / runwayCheckHeight) * takeOffPower);
         }
@@ -758,17 +758,17 @@ public class PlaneController : MonoBehaviour {
             Renderer[] rendArr = GetComponentsInChildren<Renderer>();
             foreach (var rend in rendArr)
             {
-                bool flag = false;
+                bool isParticle = false;
                 for (int i = 0; i < crashParticles.Length; i++)
                 {
-                    flag = false;
+                    isParticle = false;
                     if (rend.transform == crashParticles[i].transform)
                     {
-                        flag = true;
+                        isParticle = true;
                         break;
                     }
                 }
-                if (!flag)
+                if (!isParticle)
                     rend.enabled = false;
             }
 
