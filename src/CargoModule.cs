@@ -262,12 +262,12 @@ public class CargoModule : PlaneModule
                 
                 var trp = obj.GetComponent<Troop>();
                 trp.index = troops[index];
-                trp.mode = default(Troop.Mode);
+                trp.mode = Troop.Mode.Parachute;
                 trp.waypoint = null;
             }
             else
             {
-                obj = Game.Instance.SpawnTrooper(troops[index], default(Troop.Mode), transform.position, null);
+                obj = Game.Instance.SpawnTrooper(troops[index], Troop.Mode.Parachute, transform.position, null);
             }
 
             var lea = obj.transform.localEulerAngles;

@@ -16,9 +16,9 @@ public class LevelEndScreen : MonoBehaviour
 	private void Start()
 	{
 		levelText.text = "LEVEL " + (Game.currentLevel + 1) + " COMPLETE!";
-		// Level index 20 is treated as the last level, so the button reads "OK" instead of "NEXT
-		// LEVEL".
-		if (Game.currentLevel == 20)
+		// Level index LEVEL_COUNT is treated as the last level, so the button reads "OK" instead of
+		// "NEXT LEVEL".
+		if (Game.currentLevel == Game.LEVEL_COUNT)
 		{
 			nextLevelText.text = "OK";
 		}

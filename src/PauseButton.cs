@@ -10,8 +10,8 @@ public class PauseButton : MonoBehaviour
 	{
 		if (Game.state == GameState.Action && Input.GetKeyDown(KeyCode.Escape))
 		{
-			// Menu index 1 is opened when pausing; Escape and the button share this path.
-			Menu.state = 1;
+			// The Home menu is opened when pausing; Escape and the button share this path.
+			Menu.state = (int)MenuState.Home;
 			Singleton<Game>.Instance.OpenMainMenu();
 		}
 	}
@@ -20,7 +20,7 @@ public class PauseButton : MonoBehaviour
 	{
 		if (Game.state == GameState.Action)
 		{
-			Menu.state = 1;
+			Menu.state = (int)MenuState.Home;
 			Singleton<Game>.Instance.OpenMainMenu();
 		}
 	}

@@ -76,7 +76,7 @@ public class PlaneBlades : MonoBehaviour
                 {
                     // At 0.4 this gives (0.4 - 0.05) / 0.35, so the first blur set turns at full
                     // regularBladeSpeed.
-                    rb.Rotate(Vector3.forward * regularBladeSpeed * ((propellerThrottle - 0.05f) / 0.35000002f) * Time.deltaTime, Space.Self);
+                    rb.Rotate(Vector3.forward * regularBladeSpeed * ((propellerThrottle - 0.05f) / (0.55f - 0.2f)) * Time.deltaTime, Space.Self);
                 }
             }
             else
