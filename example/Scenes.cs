@@ -296,7 +296,6 @@ public static class Scenes
 
         PlaneController plane = go.AddComponent<PlaneController>();
         GameObject body = Make("Body", t, new Vector3(0f, 0.75f, 0f));
-        body.AddComponent<MeshFilter>();
         body.AddComponent<Renderer>();
         plane.body = body.transform;
         plane.frontWheels = new[] { Wheel("FrontWheelL", t, -1.5f, 1.5f), Wheel("FrontWheelR", t, 1.5f, 1.5f) };

@@ -167,8 +167,6 @@ public class CargoModule : PlaneModule
         forwardFlat.Normalize();
         point -= forwardFlat;
 
-        int fired = 0;
-
         List<GameObject> spawned = new List<GameObject>();
         List<int> types = new List<int>();
 

@@ -98,8 +98,6 @@ public class PlaneController : MonoBehaviour {
 
         chatterSource = GetComponent<AudioSource>();
 
-        MeshFilter mf = GetComponentInChildren<MeshFilter>();
-
 
         // Needs a child named "CenterOfMass"; the rigidbody's centre of mass is taken from its
         // local position.
@@ -686,12 +684,6 @@ public class PlaneController : MonoBehaviour {
             }
 
 
-            Vector3 dir = Vector3.Normalize(lastVelocity);
-
-            float dot = Vector3.Dot(dir, normal);
-
-
-            float upDot = Vector3.Dot(normal, transform.up);
             float fwDot = Vector3.Dot(normal, transform.forward);
 
             // A nose-first hit turns the plane so its up axis matches the ground normal.

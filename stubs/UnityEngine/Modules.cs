@@ -116,10 +116,6 @@ namespace UnityEngine
         public Material material { get { return own ?? (own = new Material()); } }
     }
 
-    public class MeshFilter : Component
-    {
-    }
-
     public class Animator : Behaviour
     {
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
