@@ -491,7 +491,7 @@ public static class Scenes
         gate.next.gameObject.AddComponent<CheckpointActivator>().toActivate = flares;
 
         SpawnObjectButton call = Wire(Button("CallJeep", null, null, typeof(SpawnObjectButton)), b => b.GetComponent<SpawnObjectButton>().Click).GetComponent<SpawnObjectButton>();
-        call.spawnObject = Singleton<Game>.Instance.troops[(int)CargoModule.TroopType.Jeep];
+        call.spawnObject = Game.Instance.troops[(int)CargoModule.TroopType.Jeep];
         call.position = new Vector3(30f, Runway + 40f, 300f);
         call.rotation = Quaternion.identity;
     }

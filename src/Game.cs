@@ -228,7 +228,7 @@ public class Game : Singleton<Game>
 		// Sets state directly, so nothing is broadcast and timeScale is left unchanged.
 		// previousState becomes Loading, so HomeMenu shows the main menu.
 		_state = previousState = GameState.Loading;
-		Singleton<Game>.Instance.hud.SetActive(false);
+		Game.Instance.hud.SetActive(false);
 		Application.LoadLevel("MainMenu");
     }
 
@@ -411,7 +411,7 @@ public class Game : Singleton<Game>
 			return;
 		}
 
-        Instantiate(Singleton<Game>.Instance.levelEndPrefab);
+        Instantiate(Game.Instance.levelEndPrefab);
         SetState(GameState.LevelEnd);
 
         // Unlocks the next level, e.g. finishing index 3 sets unlockedLevel to 4. Progress never

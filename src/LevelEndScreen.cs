@@ -36,7 +36,7 @@ public class LevelEndScreen : MonoBehaviour
 		{
 			if (victorySound != null)
 			{
-				Singleton<Game>.Instance.SwitchMusicInstantly(victorySound);
+				Game.Instance.SwitchMusicInstantly(victorySound);
 			}
 			background.fillAmount = Mathf.MoveTowards(background.fillAmount, 1f, Time.unscaledDeltaTime * 1.5f);
 			// Lights elements in order as the fill grows: with 5 elements and fill 0.5, indices 0

@@ -9,9 +9,9 @@ public class LevelPanel : MonoBehaviour
 
 	private void Start()
 	{
-		for (int i = 0; i < Singleton<Game>.Instance.levels.Length; i++)
+		for (int i = 0; i < Game.Instance.levels.Length; i++)
 		{
-			buttons[i].FeedInfo(Singleton<Game>.Instance.levels[i], i);
+			buttons[i].FeedInfo(Game.Instance.levels[i], i);
 		}
 	}
 

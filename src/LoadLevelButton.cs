@@ -50,7 +50,7 @@ public class LoadLevelButton : MonoBehaviour
 	{
 		if (levelIndex <= Game.unlockedLevel)
 		{
-			Singleton<Game>.Instance.StartLevel(levelIndex);
+			Game.Instance.StartLevel(levelIndex);
 		}
 		else
 		{

@@ -66,7 +66,7 @@ public class LoadingScreen : MonoBehaviour
 		// stays active.
 		if (alpha == 0f)
 		{
-			Singleton<Game>.Instance.FadeMusicVolume(0f, 0.25f);
+			Game.Instance.FadeMusicVolume(0f, 0.25f);
 			listener.enabled = false;
 			if (GameCamera.main != null)
 			{

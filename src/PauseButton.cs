@@ -12,7 +12,7 @@ public class PauseButton : MonoBehaviour
 		{
 			// The Home menu is opened when pausing; Escape and the button share this path.
 			Menu.state = (int)MenuState.Home;
-			Singleton<Game>.Instance.OpenMainMenu();
+			Game.Instance.OpenMainMenu();
 		}
 	}
 
@@ -21,7 +21,7 @@ public class PauseButton : MonoBehaviour
 		if (Game.state == GameState.Action)
 		{
 			Menu.state = (int)MenuState.Home;
-			Singleton<Game>.Instance.OpenMainMenu();
+			Game.Instance.OpenMainMenu();
 		}
 	}
 }

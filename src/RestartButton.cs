@@ -14,6 +14,6 @@ public class RestartButton : MonoBehaviour {
 	/// Restarts by loading the current level again.
 	/// </summary>
 	public void Click(){
-		Singleton<Game>.Instance.StartLevel(Game.currentLevel);
+		Game.Instance.StartLevel(Game.currentLevel);
 	}
 }

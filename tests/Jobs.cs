@@ -382,7 +382,7 @@ public class Jobs
     public void AGradualMusicSwitchFadesOutThenSwapsTheClip()
     {
         Play play = new Play().StartLevel(1).Do("slide Throttle 0.5", "wait 3");
-        Singleton<Game>.Instance.SwitchMusicInstantly(new AudioClip { name = "Theme" });
+        Game.Instance.SwitchMusicInstantly(new AudioClip { name = "Theme" });
         play.Do("wait 1.1");
         AudioSource music = Object.FindObjectOfType<Game>().GetComponent<AudioSource>();
         Assert.Equal("Theme", music.clip.name);

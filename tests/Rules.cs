@@ -91,7 +91,7 @@ public class Rules
     {
         new Play(() =>
         {
-            Singleton<Game>.Instance.turnOnDebugMode = true;
+            Game.Instance.turnOnDebugMode = true;
             PlayerPrefs.SetInt("UnlockedLevel", 2);
         }).Do("tap Start", "tap Play");
 
