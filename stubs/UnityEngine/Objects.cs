@@ -33,8 +33,6 @@ namespace UnityEngine
             go.transform.root.gameObject.keep = true;
         }
 
-        public static Object Instantiate(Object original) { return Engine.Clone(original, null, Quaternion.identity); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position, rotation); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null, Quaternion.identity); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Engine.Clone(original, position, rotation); }
 
